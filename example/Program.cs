@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 public static class Program
 {
     static readonly ConcurrentQueue<string> typed = new ConcurrentQueue<string>();
-    static bool ended;
+    static volatile bool ended;
 
     public static void Main()
     {

@@ -62,6 +62,20 @@ public class GameTests
         RunUntil(() => game.over, 3);
     }
 
+    // The first T to spawn: at x 11 in the lane at +-y, then scrolling left with the game speed.
+    static Transform Scrolls<T>(GameManager game, float y, float seconds) where T : Component
+    {
+        RunUntil(() => Find<T>() != null, seconds);
+        var spawned = Find<T>().transform;
+        Assert.InRange(spawned.position.x, 10.8f, 11);
+        Assert.Equal(y, Math.Abs(spawned.position.y));
+        float x = spawned.position.x;
+        game.speed = 2;
+        Host.Frame(Step);
+        Assert.Equal(x - 20 * Step, spawned.position.x, 0.01);
+        return spawned;
+    }
+
     static void ShowCanvas(GameManager game)
     {
         Thread.Sleep(2100);
@@ -146,15 +160,7 @@ public class GameTests
     {
         var game = NewRound();
         Dodge();
-        RunUntil(() => Find<MoveWall>() != null, 1);
-        var wall = Find<MoveWall>().transform;
-        Assert.InRange(wall.position.x, 10.8f, 11);
-        Assert.Equal(1.29f, Math.Abs(wall.position.y));
-
-        float x = wall.position.x;
-        game.speed = 2;
-        Host.Frame(Step);
-        Assert.Equal(x - 20 * Step, wall.position.x, 0.01);
+        var wall = Scrolls<MoveWall>(game, 1.29f, 1);
 
         RunUntil(() => All<MoveWall>().Select(w => w.transform.position.y > 0).Distinct().Count() == 2, 10);
         Host.Frame(Step);
@@ -226,14 +232,7 @@ public class GameTests
     {
         var game = NewRound();
         Dodge();
-        RunUntil(() => Find<Arrow>() != null, 11);
-        var pickup = Find<Arrow>().transform;
-        Assert.InRange(pickup.position.x, 10.8f, 11);
-        Assert.Equal(1.1f, Math.Abs(pickup.position.y));
-
-        float x = pickup.position.x;
-        Host.Frame(Step);
-        Assert.Equal(x - 10 * game.speed * Step, pickup.position.x, 0.01);
+        var pickup = Scrolls<Arrow>(game, 1.1f, 11);
 
         pickup.position = Find<ball>().transform.position;
         float speed = game.speed;
