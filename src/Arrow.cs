@@ -22,6 +22,12 @@ public class Arrow : MonoBehaviour
     void Update()
     {    
         transform.position += new Vector3(speed * Time.deltaTime * GameManager.Instance.speed, 0f, 0f);
+
+        // A missed pickup is removed once a tenth of the screen past the left edge, as walls are.
+        if (Camera.main.WorldToViewportPoint(transform.position).x < -0.1)
+        {
+            Destroy(gameObject);
+        }
     }
 
     void OnTriggerEnter2D(Collider2D collision)
