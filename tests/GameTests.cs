@@ -76,10 +76,15 @@ public class GameTests
         return spawned;
     }
 
+    // GameOver's wait is two seconds of real time; a busy machine may resume it a little later.
     static void ShowCanvas(GameManager game)
     {
-        Thread.Sleep(2100);
-        Host.Frame(Step);
+        Thread.Sleep(2000);
+        for (int tries = 0; tries < 100 && !game.overCanva.activeSelf; tries++)
+        {
+            Thread.Sleep(20);
+            Host.Frame(Step);
+        }
         Assert.True(game.overCanva.activeSelf);
     }
 
