@@ -23,8 +23,8 @@ public class ArrowSpawner : MonoBehaviour
         {
             // Random.Range on ints excludes the max, so this picks one of the two lanes with equal
             // odds.
-            float spawnX = Random.Range(0, 2) == 0 ? -1.1f : 1.1f;
-            Vector3 spawnPosition = new Vector3(11, spawnX, 0);
+            float spawnY = Random.Range(0, 2) == 0 ? -1.1f : 1.1f;
+            Vector3 spawnPosition = new Vector3(11, spawnY, 0);
 
             // A pickup is skipped when a wall already overlaps the spawn point, so the two never
             // spawn stacked.
