@@ -18,7 +18,7 @@ public class SpawnWalls : MonoBehaviour
     void Start()
     {
         pararSpawn = false;
-        StartCoroutine(SpawnStars());
+        StartCoroutine(SpawnWallsLoop());
     }
     void Update(){
         // Gaps shrink with speed: at speed 2, min 0.5 and max 1.25 seconds; at speed 5, 0.2 and
@@ -27,7 +27,7 @@ public class SpawnWalls : MonoBehaviour
         max = Mathf.Clamp(2.5f / GameManager.Instance.speed, 0.8f, 3f);  
     }
 
-    IEnumerator SpawnStars()
+    IEnumerator SpawnWallsLoop()
     {
         while (!GameManager.Instance.over)
         {
