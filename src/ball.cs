@@ -84,8 +84,6 @@ public class ball : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        var arrow = collision.gameObject.GetComponent<Arrow>();
-
         if (collision.gameObject.tag == "Wall")
         {
             // Dying stops input and spin, then gravity 2 lets the ball fall off the lane.
