@@ -5,7 +5,8 @@ using UnityEngine;
 /// pickup.
 /// </summary>
 public class Arrow : MonoBehaviour
-{    public float speed = -10f;
+{
+    public float speed = -10f;
 
     private SpriteRenderer spriteRenderer;
     private AudioSource audioSource;
